@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class StealthKill : MonoBehaviour {
+	void Use(){
+		GameController.gc.player.StealthKill();
+	}
+}
