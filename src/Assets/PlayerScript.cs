@@ -142,6 +142,7 @@ public class PlayerScript : MonoBehaviour {
 				hit.transform.root.GetComponent<EnemyScript>().Death(hit.rigidbody, hit.point, shot);
 			}
 			else if(shot){
+				hit.collider.SendMessage("Damage");
 				GameController.gc.hitParticle.Hit(hit.point, hit.normal);
 			}
 		}
