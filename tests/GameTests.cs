@@ -12,7 +12,7 @@ public abstract class Game {
 	protected static PlayerScript player => gc.player;
 	protected static EnemyScript enemy => Find("Enemy").GetComponent<EnemyScript>();
 	protected static NavMeshAgent agent => enemy.GetComponent<NavMeshAgent>();
-	protected static Vector3 velocity => player.GetComponent<Rigidbody>().velocity;
+	protected static Vector3 velocity => player.rigidbody.velocity;
 	protected static string prompt => player.GetComponent<Checkintractability>().interactableText.text;
 	protected static float fade => Levels.fader.GetComponent<Image>().color.a;
 	protected static GameObject Find(string name) => Engine.objects.First(o => o.name == name);
@@ -72,9 +72,12 @@ public class JobTests : Game {
 		Run("10 Vertical=1 LeftControl");
 		Assert.Equal(1, velocity.magnitude, 3);
 		Assert.True(player.head.localPosition.y < 0.1f);
-		Run("1 Space");
+		// at 100 frames a second, pressed on a frame without a physics step
+		Time.deltaTime = 0.01f;
+		Run("1", "2 Space");
+		Time.deltaTime = 0.02f;
 		Assert.True(velocity.y > 4);
-		Run("5", "1 Space");
+		Run("5", "2 Space");
 		Assert.True(velocity.y < 4);
 		Run("10 Mouse_X=1", "30 Mouse_Y=1");
 		Assert.Equal(40, player.transform.rotation.eulerAngles.y, 1);
@@ -310,7 +313,7 @@ public class RuleTests : Game {
 	public void SetVisibility_ScalesOnlyAMovingRunnerAndClampsToOne(bool running, float speed, float light, float expected){
 		Play("1");
 		player.running = running;
-		player.GetComponent<Rigidbody>().velocity = new Vector3(speed, 0, 0);
+		player.rigidbody.velocity = new Vector3(speed, 0, 0);
 		player.SetVisibility(light);
 		Assert.Equal(expected, player.visibility, 4);
 	}

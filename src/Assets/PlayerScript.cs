@@ -8,6 +8,7 @@ public class PlayerScript : MonoBehaviour {
 	[Range(0.1f, 1f)]
 	public float visibility = 0.1f;
 	float speedMultiplier;
+	bool jump;
 	Rigidbody r;
 	Transform t;
 	public CheckVisibility checkVisibility;
@@ -39,6 +40,7 @@ public class PlayerScript : MonoBehaviour {
 		if(Input.GetMouseButtonDown(0) && !running){
 			Shoot();
 		}
+		jump |= Input.GetKeyDown(KeyCode.Space);
 	}
 	
 	void FixedUpdate(){
@@ -110,9 +112,10 @@ public class PlayerScript : MonoBehaviour {
 		r.velocity = velocity;
 		FPSanim.SetFloat("speed", new Vector3(velocity.x, 0f, velocity.z).magnitude);
 
-		if(Input.GetKeyDown(KeyCode.Space) && IsGrounded(t.position, 1f)){
+		if(jump && IsGrounded(t.position, 1f)){
 			r.AddForce(0f, 5f, 0f, ForceMode.VelocityChange);
 		}
+		jump = false;
 	}
 	
 	

@@ -160,6 +160,7 @@ namespace UnityEngine {
 		internal static List<Object> destroying = new List<Object>();
 		internal static string next;
 		internal static int frame;
+		static float physics;
 
 		public static void Print(object line){
 			output.Add(line.ToString());
@@ -196,8 +197,10 @@ namespace UnityEngine {
 				b.started = true;
 				Call(b, "Start");
 			}
-			Each("FixedUpdate");
-			Physics.Step();
+			for(physics += Time.deltaTime; physics > 0; physics -= Time.fixedDeltaTime){
+				Each("FixedUpdate");
+				Physics.Step();
+			}
 			Each("Update");
 			foreach(MonoBehaviour m in Running().OfType<MonoBehaviour>()){
 				foreach(IEnumerator routine in m.routines.Where(r => r.Value <= frame).Select(r => r.Key).ToList()){
@@ -312,7 +315,7 @@ namespace UnityEngine {
 	}
 
 	public static class Time {
-		public static float deltaTime = 0.02f, timeScale = 1;
+		public static float deltaTime = 0.02f, fixedDeltaTime = 0.02f, timeScale = 1;
 	}
 
 	public class RangeAttribute : Attribute {

@@ -119,8 +119,8 @@ namespace UnityEngine {
 			foreach(Rigidbody body in all.Select(c => c.rigidbody).Where(b => b && !b.isKinematic).Distinct()){
 				BoxCollider box = body.GetComponent<BoxCollider>();
 				float bottom = box.min.y;
-				body.velocity.y -= 9.81f * Time.deltaTime;
-				body.transform.position += body.velocity * Time.deltaTime;
+				body.velocity.y -= 9.81f * Time.fixedDeltaTime;
+				body.transform.position += body.velocity * Time.fixedDeltaTime;
 				foreach(BoxCollider ground in all.OfType<BoxCollider>()){
 					Vector3 low = ground.min, high = ground.max, p = body.transform.position;
 					if(!ground.isTrigger && ground.transform.root != body.transform.root && p.x >= low.x && p.x <= high.x && p.z >= low.z && p.z <= high.z && high.y <= bottom + 0.001f && high.y >= box.min.y){
