@@ -90,7 +90,7 @@ public class EnemyScript : MonoBehaviour {
 		if(IsPlayerVisible()){
 			nav.SetDestination(seenPos);
 			if(!seenPlayer){
-				headAudio.PlayOneShot(GameController.gc.seenPlayer[(int)Random.Range(0, GameController.gc.seenPlayer.Length)]);
+				headAudio.PlayOneShot(GameController.gc.seenPlayer[Random.Range(0, GameController.gc.seenPlayer.Length)]);
 			}
 			if(!GameController.gc.awareEnemies.Contains(this)){
 				GameController.gc.awareEnemies.Add(this);
@@ -129,7 +129,7 @@ public class EnemyScript : MonoBehaviour {
 				awarenessTimer -= Time.deltaTime;
 				//stop seeing player
 				if(awarenessTimer <= 0){
-					headAudio.PlayOneShot(GameController.gc.forgotPlayer[(int)Random.Range(0, GameController.gc.forgotPlayer.Length)]);
+					headAudio.PlayOneShot(GameController.gc.forgotPlayer[Random.Range(0, GameController.gc.forgotPlayer.Length)]);
 					if(GameController.gc.awareEnemies.Contains(this)){
 						GameController.gc.awareEnemies.Remove(this);
 					}
@@ -175,7 +175,7 @@ public class EnemyScript : MonoBehaviour {
 		}
 		aware = true;
 		hearPos.y = t.position.y;
-		headAudio.PlayOneShot(GameController.gc.awarePlayer[(int)Random.Range(0, GameController.gc.awarePlayer.Length)]);
+		headAudio.PlayOneShot(GameController.gc.awarePlayer[Random.Range(0, GameController.gc.awarePlayer.Length)]);
 		nav.SetDestination(hearPos);
 		awarenessTimer = 5f;
 	}
@@ -197,7 +197,7 @@ public class EnemyScript : MonoBehaviour {
 		else if(playerVisisble){
 			nav.SetDestination(seenPos);
 			if(!seenPlayer){
-				headAudio.PlayOneShot(GameController.gc.seenPlayer[(int)Random.Range(0, GameController.gc.seenPlayer.Length)]);
+				headAudio.PlayOneShot(GameController.gc.seenPlayer[Random.Range(0, GameController.gc.seenPlayer.Length)]);
 			}
 			if(!GameController.gc.awareEnemies.Contains(this)){
 				GameController.gc.awareEnemies.Add(this);
