@@ -107,9 +107,9 @@ public class EnemyScript : MonoBehaviour {
 	}
 	
 	void GoToPlayer(){
-		bool playerVisisble = IsPlayerVisible();
+		bool playerVisible = IsPlayerVisible();
 
-		if(playerVisisble){
+		if(playerVisible){
 			running = true;
 			awarenessTimer = 5f;
 			aware = true;
@@ -181,9 +181,9 @@ public class EnemyScript : MonoBehaviour {
 	}
 	
 	void WaypointPatrol(){
-		bool playerVisisble = IsPlayerVisible();
+		bool playerVisible = IsPlayerVisible();
 		
-		if(!playerVisisble && nav.remainingDistance <= 0.1f){
+		if(!playerVisible && nav.remainingDistance <= 0.1f){
 			if(curWayPoint == 0){
 				dir = 1;
 			}
@@ -194,7 +194,7 @@ public class EnemyScript : MonoBehaviour {
 			curWayPoint += dir;
 			nav.SetDestination(wayPoints[curWayPoint].position);
 		}
-		else if(playerVisisble){
+		else if(playerVisible){
 			nav.SetDestination(seenPos);
 			if(!seenPlayer){
 				headAudio.PlayOneShot(GameController.gc.seenPlayer[Random.Range(0, GameController.gc.seenPlayer.Length)]);
