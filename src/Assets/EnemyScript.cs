@@ -211,8 +211,7 @@ public class EnemyScript : MonoBehaviour {
 	bool IsPlayerVisible(){
 		Vector3 playerPos = GameController.gc.player.GetPosition();
 		Vector3 dir = (playerPos - head.position).normalized;
-		Vector3 d = t.forward;
-		float a = Vector3.Angle(dir, d);
+		float a = Vector3.Angle(dir, t.forward);
 		
 		if(a < 90f){
 			Debug.DrawRay(head.position, dir * seeDistance * GameController.gc.player.visibility, Color.red);
